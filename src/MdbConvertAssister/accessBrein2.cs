@@ -308,6 +308,7 @@ namespace MdbConvertAssister
 			}
 
 
+			m_MdbFieldHeadders = new System.Collections.ArrayList();
 			for( int col = 0 , count = dr.FieldCount ; col < count ; col ++ ) 
 			{
 				CSAssistFieldInfoOne oneone ;
@@ -322,6 +323,7 @@ namespace MdbConvertAssister
 				one = dr.GetName(col);
 				oneone.m_name = one ;
 				fields.m_datas.Add( oneone ) ;
+				m_MdbFieldHeadders.Add( one ) ;
 			}
 			dr.Close();
 			//接続停止
@@ -339,7 +341,8 @@ namespace MdbConvertAssister
 			err_string = "" ;
 			string connection_string ;
 			connection_string = GetConnectionString() ;
-            connection_string = "provider=SQLNCLI; Data Source=203.0.113.10,2433; Initial Catalog=qrdb;UID=sa; Password=<password>;";
+            string server = System.Configuration.ConfigurationManager.AppSettings["QrDbDataSource"] ?? "203.0.113.10,2433";
+            connection_string = "provider=SQLNCLI; Data Source=" + server + "; Initial Catalog=qrdb;UID=sa; Password=<password>;";
             OleDbConnection con = new OleDbConnection();
 			
 			m_OutputArray = new System.Collections.ArrayList();
@@ -395,6 +398,7 @@ namespace MdbConvertAssister
 				oneone = "" ;
 				oneone += dr.GetInt32(0).ToString();
 				oneone += "," ;
+				m_OutputArray.Add( oneone ) ;
 			}
 			m_record_count = m_OutputArray.Count ;
 			dr.Close();
