@@ -37,8 +37,8 @@ namespace CSBeFrameworkT.Class
 					_ConnectionProvider = "Provider=Microsoft.Jet.OLEDB.4.0;";
 					break;
 			}
-			// BaseDirectory ends with a separator, so C:\App\ becomes C:\App\Data\SysDB.mdb.
-			ConnectionString = _ConnectionProvider + "Data Source=" + GetSystemConfigDirectoryPath() + @"Data\SysDB.mdb";
+			// Combined, because a host may give BaseDirectory without its trailing separator.
+			ConnectionString = _ConnectionProvider + "Data Source=" + System.IO.Path.Combine(GetSystemConfigDirectoryPath(), @"Data\SysDB.mdb");
 			// The connection is only created here; Open must be called before any command runs.
 			_connection = new OleDbConnection(ConnectionString);
 		}
