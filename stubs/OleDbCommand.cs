@@ -60,7 +60,7 @@ namespace System.Data.OleDb
 
 		public new OleDbDataReader ExecuteReader()
 		{
-			return new OleDbDataReader(Build(), CommandBehavior.Default);
+			return (OleDbDataReader)ExecuteDbDataReader(CommandBehavior.Default);
 		}
 
 		protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
