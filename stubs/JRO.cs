@@ -17,8 +17,7 @@ namespace JRO
 	{
 		public void CompactDatabase(string SourceConnection, string Destconnection)
 		{
-			bool sqlServer;
-			string target = OleDbConnection.Locate(Destconnection, out sqlServer);
+			string target = OleDbConnection.Locate(Destconnection);
 			if (File.Exists(target))
 			{
 				throw new IOException("Database already exists: " + target);

@@ -1,8 +1,8 @@
 // Stand-in for System.Data.OleDb's OleDbCommand, OleDbParameter and OleDbParameterCollection,
 // off Windows only: the command runs on the SQLite file behind its OleDbConnection.
 // Parameters are positional (?), whatever their names. The Access SQL the project writes is
-// turned into SQLite's: SELECT TOP n, "…" string literals (Access only; a quoted name for
-// SQLNCLI), and + beside a string literal joining strings.
+// turned into SQLite's: SELECT TOP n, "…" string literals, and + beside a string literal joining
+// strings.
 using System.Collections;
 using System.Collections.Generic;
 using System.Data.Common;
@@ -76,7 +76,7 @@ namespace System.Data.OleDb
 				throw new InvalidOperationException("The command requires an open connection.");
 			}
 			SqliteCommand command = connection.Inner.CreateCommand();
-			command.CommandText = ToSqlite(CommandText, !connection.IsSqlServer);
+			command.CommandText = ToSqlite(CommandText);
 			OleDbTransaction transaction = DbTransaction as OleDbTransaction;
 			if (transaction != null && transaction.Inner != null)
 			{
@@ -89,7 +89,7 @@ namespace System.Data.OleDb
 			return command;
 		}
 
-		internal static string ToSqlite(string sql, bool access)
+		internal static string ToSqlite(string sql)
 		{
 			StringBuilder sb = new StringBuilder();
 			bool afterLiteral = false;
@@ -105,7 +105,7 @@ namespace System.Data.OleDb
 						end += sql[end] == close ? 2 : 1;
 					}
 					string quoted = sql.Substring(i, Math.Min(end + 1, sql.Length) - i);
-					bool literal = c == '\'' || (c == '"' && access);
+					bool literal = c != '[';
 					if (literal)
 					{
 						string trimmed = sb.ToString().TrimEnd();

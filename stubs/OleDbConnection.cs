@@ -1,8 +1,6 @@
 // Stand-in for System.Data.OleDb's OleDbConnection and OleDbTransaction with the Access providers
 // Microsoft.Jet.OLEDB.4.0 and Microsoft.ACE.OLEDB.12.0, off Windows only (Mono has no OLE DB).
 // One .mdb is one SQLite database file at the connection string's Data Source (Mono.Data.Sqlite).
-// Provider SQLNCLI stands in for SQL Server on this machine: the catalog is <Initial Catalog>.mdf
-// in the program's folder; any other server fails to open, as an unreachable one does.
 using System.Data.Common;
 using System.IO;
 using Mono.Data.Sqlite;
@@ -33,16 +31,14 @@ namespace System.Data.OleDb
 		public override string ServerVersion => "04.00.0000";
 		public override ConnectionState State => _inner == null ? ConnectionState.Closed : ConnectionState.Open;
 		internal SqliteConnection Inner => _inner;
-		internal bool IsSqlServer { get; private set; }
 
 		/// <summary>The storage file that a connection string names; the file need not exist.</summary>
-		internal static string Locate(string connectionString, out bool sqlServer)
+		internal static string Locate(string connectionString)
 		{
 			DbConnectionStringBuilder cs = new DbConnectionStringBuilder();
 			cs.ConnectionString = connectionString ?? "";
 			string provider = Value(cs, "provider").ToLowerInvariant();
 			string source = Value(cs, "data source");
-			sqlServer = provider == "sqlncli";
 			if (provider == "microsoft.jet.oledb.4.0" || provider == "microsoft.ace.oledb.12.0")
 			{
 				if (source.Length == 0)
@@ -50,15 +46,6 @@ namespace System.Data.OleDb
 					throw new InvalidOperationException("Data Source is not given.");
 				}
 				return source.Replace('\\', Path.DirectorySeparatorChar);
-			}
-			if (sqlServer)
-			{
-				string server = source.Split(',')[0].Trim().ToLowerInvariant();
-				if (server != "localhost" && server != "127.0.0.1" && server != "." && server != "(local)")
-				{
-					throw new InvalidOperationException("SQL Server does not exist or access denied: " + source);
-				}
-				return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Value(cs, "initial catalog") + ".mdf");
 			}
 			throw new InvalidOperationException("The '" + provider + "' provider is not registered on the local machine.");
 		}
@@ -71,8 +58,7 @@ namespace System.Data.OleDb
 
 		public override void Open()
 		{
-			bool sqlServer;
-			string path = Locate(ConnectionString, out sqlServer);
+			string path = Locate(ConnectionString);
 			if (!File.Exists(path))
 			{
 				throw new FileNotFoundException("Could not find file '" + path + "'.", path);
@@ -80,7 +66,6 @@ namespace System.Data.OleDb
 			_inner = new SqliteConnection("Data Source=" + path);
 			_inner.Open();
 			_dataSource = path;
-			IsSqlServer = sqlServer;
 		}
 
 		public override void Close()

@@ -233,13 +233,12 @@ public class AccessBrein2Tests
 	[Fact]
 	public void GetOneRecordReadsTheNewestLogRow()
 	{
-		string qrdb = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "qrdb.mdf");
-		TestDb.Create(qrdb, "CREATE TABLE logtable (id LONG, QRDATE DATETIME)",
+		string path = TestDb.Create(TestDb.NewPath(), "CREATE TABLE logtable (id LONG, QRDATE DATETIME)",
 			"INSERT INTO logtable VALUES (5, '2026-12-01 09:00:00')",
 			"INSERT INTO logtable VALUES (7, '2026-12-02 09:00:00')",
 			"INSERT INTO logtable VALUES (6, '2026-11-30 09:00:00')");
 		accessBrein2 db = new accessBrein2();
-		db.SetDbParameter("", "qrdb", "logtable", accessBrein2.DBTYPE_JET, "");
+		db.SetDbParameter(path, "", "logtable", accessBrein2.DBTYPE_JET, "");
 		Assert.Equal("", db.GetOneRecord(0));
 		Assert.Equal(1, db.GetRecordCount());
 		Assert.Equal("7,", db.GetRecord(0));

@@ -341,8 +341,6 @@ namespace MdbConvertAssister
 			err_string = "" ;
 			string connection_string ;
 			connection_string = GetConnectionString() ;
-            string server = System.Configuration.ConfigurationManager.AppSettings["QrDbDataSource"] ?? "203.0.113.10,2433";
-            connection_string = "provider=SQLNCLI; Data Source=" + server + "; Initial Catalog=qrdb;UID=sa; Password=<password>;";
             OleDbConnection con = new OleDbConnection();
 			
 			m_OutputArray = new System.Collections.ArrayList();
@@ -365,7 +363,7 @@ namespace MdbConvertAssister
 
 			if( m_DBType == DBTYPE_JET )
 			{
-                sql_comand = "select top 1 * from logtable  order by \"QRDATE\" DESC";
+                sql_comand = "select top 1 * from logtable  order by QRDATE DESC";
 			}
 
 			
@@ -954,7 +952,6 @@ namespace MdbConvertAssister
 					{
 						e2.ToString();
 						
-						if( onex > 0 )
 						{
 							string err_105_kirin="";
 
@@ -1038,6 +1035,7 @@ namespace MdbConvertAssister
 			int one_record_imtem_count;
 
 			bool bBetween = false;
+			AssAccDriveCS.ProgressForm progress = null;
 			System.Windows.Forms.Cursor bak_old = System.Windows.Forms.Cursor.Current;
 			System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 			try
@@ -1191,7 +1189,6 @@ namespace MdbConvertAssister
 
 				#region update文を実行
 				{
-					AssAccDriveCS.ProgressForm progress = null;
 					record_count = pAllRecords.Count;
                     bool bProgress = false;
 					if (record_count > 1000)
@@ -1343,7 +1340,6 @@ namespace MdbConvertAssister
 							{
 								e2.ToString();
 
-								if( onex > 0 )
 								{
 									string err_105_kirin="";
 
@@ -1405,6 +1401,10 @@ namespace MdbConvertAssister
 					dbtran.Rollback();
 					err_code = -2;
 					err_string = e.ToString();
+					if (progress != null && progress.IsShowing == true)
+					{
+						progress.Close();
+					}
 				}
 
 			}
