@@ -133,12 +133,13 @@ namespace System.Data.OleDb
 				afterLiteral &= char.IsWhiteSpace(c);
 				sb.Append(c);
 			}
-			Match top = Regex.Match(sb.ToString(), @"^\s*SELECT\s+TOP\s+(\d+)\s+", RegexOptions.IgnoreCase);
+			string result = sb.ToString();
+			Match top = Regex.Match(result, @"^\s*SELECT\s+TOP\s+(\d+)\s+", RegexOptions.IgnoreCase);
 			if (top.Success)
 			{
-				return "SELECT " + sb.ToString().Substring(top.Length) + " LIMIT " + top.Groups[1].Value;
+				return "SELECT " + result.Substring(top.Length) + " LIMIT " + top.Groups[1].Value;
 			}
-			return sb.ToString();
+			return result;
 		}
 	}
 
