@@ -900,15 +900,15 @@ namespace MdbConvertAssister
 					comand_buff += uwa1;
 					map_buff += "?";
 					
-					if( oneone.m_DB_Fieldtype == 0 )
+					if( oneone.m_DB_Fieldtype == _CSDb2FiledAndSendData.DB2_TYPE_TEXT )
 					{
 						ADODBType_buff[onex2] = "System.String" ;										
 					}
-					else if( oneone.m_DB_Fieldtype == 1 )
+					else if( oneone.m_DB_Fieldtype == _CSDb2FiledAndSendData.DB2_TYPE_INT32 )
 					{
 						ADODBType_buff[onex2] = "System.Int32" ;
 					}
-					else if( oneone.m_DB_Fieldtype == 2 )
+					else if( oneone.m_DB_Fieldtype == _CSDb2FiledAndSendData.DB2_TYPE_DOUBLE )
 					{
 						ADODBType_buff[onex2] = "System.Double" ;
 					}
@@ -1149,15 +1149,15 @@ namespace MdbConvertAssister
 				{
 					_CSDb2FiledAndSendData cond_one;
 					cond_one = (_CSDb2FiledAndSendData)(pAssistMDBAlls[cond_index]);
-					if (cond_one.m_DB_Fieldtype == 0)
+					if (cond_one.m_DB_Fieldtype == _CSDb2FiledAndSendData.DB2_TYPE_TEXT)
 					{
 						ADODBType_buff[cond_index] = "System.String";
 					}
-					else if (cond_one.m_DB_Fieldtype == 1)
+					else if (cond_one.m_DB_Fieldtype == _CSDb2FiledAndSendData.DB2_TYPE_INT32)
 					{
 						ADODBType_buff[cond_index] = "System.Int32";
 					}
-					else if (cond_one.m_DB_Fieldtype == 2)
+					else if (cond_one.m_DB_Fieldtype == _CSDb2FiledAndSendData.DB2_TYPE_DOUBLE)
 					{
 						ADODBType_buff[cond_index] = "System.Double";
 					}
