@@ -895,7 +895,7 @@ namespace MdbConvertAssister
 						map_buff += "," ;
 					}
 					_CSDb2FiledAndSendData oneone;
-					oneone = (_CSDb2FiledAndSendData)(pAssistMDBAlls[onex2]) ;
+					oneone = pAssistMDBAlls[onex2] ;
 					string uwa1 = oneone.m_FldName ;
 					comand_buff += uwa1;
 					map_buff += "?";
@@ -937,7 +937,7 @@ namespace MdbConvertAssister
 					{
 
 						CSAssistOneLineWrite pAssistMDBOne ;
-						pAssistMDBOne = (CSAssistOneLineWrite)pAllRecords[onex] ;
+						pAssistMDBOne = pAllRecords[onex] ;
 
 						for (int onex2 = 0, onex2_max = pAssistMDBOne.m_datas.Count ; onex2 < onex2_max; onex2 ++)
 						{
@@ -959,11 +959,11 @@ namespace MdbConvertAssister
 							for (int onex2 = 0; onex2 < one_record_imtem_count2; onex2 ++)
 							{
 								_CSDb2FiledAndSendData oneone;
-								oneone = (_CSDb2FiledAndSendData)(pAssistMDBAlls[onex2]);
+								oneone = pAssistMDBAlls[onex2];
 								if ( oneone.m_FldName == "地番" )
 								{
 									CSAssistOneLineWrite pAssistMDBOne2 ;
-									pAssistMDBOne2 = (CSAssistOneLineWrite)pAllRecords[onex] ;
+									pAssistMDBOne2 = pAllRecords[onex] ;
 									err_105_kirin = pAssistMDBOne2.m_datas[onex2].ToString() ;
 									break;
 								}
@@ -1148,7 +1148,7 @@ namespace MdbConvertAssister
 				for (int cond_index = 0 ; cond_index < one_record_imtem_count; cond_index++ )
 				{
 					_CSDb2FiledAndSendData cond_one;
-					cond_one = (_CSDb2FiledAndSendData)(pAssistMDBAlls[cond_index]);
+					cond_one = pAssistMDBAlls[cond_index];
 					if (cond_one.m_DB_Fieldtype == _CSDb2FiledAndSendData.DB2_TYPE_TEXT)
 					{
 						ADODBType_buff[cond_index] = "System.String";
@@ -1214,7 +1214,7 @@ namespace MdbConvertAssister
 							progress.PerformStep ();
 						}
 						CSAssistOneLineWrite pAssistMDBOne;
-						pAssistMDBOne = (CSAssistOneLineWrite)pAllRecords[onex];
+						pAssistMDBOne = pAllRecords[onex];
 						if (pKey.m_bKey[AST_EXT_RINHAN] == true)
 						{
 							command2_for_key.Parameters.Add(new OleDbParameter(ADODBType_buff[indexs[AST_EXT_RINHAN]], pAssistMDBOne.m_datas[indexs[AST_EXT_RINHAN]]));
@@ -1347,11 +1347,11 @@ namespace MdbConvertAssister
 									for (int onex2 = 0; onex2 < one_record_imtem_count2; onex2 ++)
 									{
 										_CSDb2FiledAndSendData oneone;
-										oneone = (_CSDb2FiledAndSendData)(pAssistMDBAlls[onex2]);
+										oneone = pAssistMDBAlls[onex2];
 										if ( oneone.m_FldName == "地番" )
 										{
 											CSAssistOneLineWrite pAssistMDBOne2 ;
-											pAssistMDBOne2 = (CSAssistOneLineWrite)pAllRecords[onex] ;
+											pAssistMDBOne2 = pAllRecords[onex] ;
 											err_105_kirin = pAssistMDBOne2.m_datas[onex2].ToString() ;
 											break;
 										}
@@ -1482,7 +1482,7 @@ namespace MdbConvertAssister
 				sql_comand = sql_comand + m_TableName + " ";
 				{
 					CSAstDataKeyIO paKeyIO2;
-					paKeyIO2 = (CSAstDataKeyIO)paKeyIO[0];
+					paKeyIO2 = paKeyIO[0];
 
 					string count_string;
 					count_string =   " WHERE ";
@@ -1549,7 +1549,7 @@ namespace MdbConvertAssister
 					for (int onex = 0 ; onex < record_count ; onex ++ )
 					{ 
 						CSAstDataKeyIO paKeyIO_one;
-						paKeyIO_one = (CSAstDataKeyIO  )paKeyIO[onex];
+						paKeyIO_one = paKeyIO[onex];
 						if( bProgress == true )
 						{
 							if( (onex % 100 ) == 0 )
@@ -1847,10 +1847,10 @@ namespace MdbConvertAssister
             for (idnex = 0; idnex < idnex_max; idnex++)
             {
                 _CSDb2FiledAndSendData wAssistMDBOne;
-                wAssistMDBOne = (_CSDb2FiledAndSendData)pAssistMDBAlls[idnex];
+                wAssistMDBOne = pAssistMDBAlls[idnex];
                 if (wAssistMDBOne.m_FldName.CompareTo(strName) == 0)
                 {
-                    match_index = (int)wAssistMDBOne.m_FldOutIndex;
+                    match_index = wAssistMDBOne.m_FldOutIndex;
                     break;
                 }
             }
