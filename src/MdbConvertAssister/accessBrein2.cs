@@ -190,15 +190,8 @@ namespace MdbConvertAssister
 
 			int err_level = 0 ;
 
-			int pAssistMDBAllsCount ;
-			CSAssistSyoyuData pAssistMDBOne ;
-			pAssistMDBAllsCount = pAssistMDBAlls.Count ;
-
-
-			foreach( CSAssistSyoyuData pAssistMDBOne2 in pAssistMDBAlls )
+			foreach( CSAssistSyoyuData pAssistMDBOne in pAssistMDBAlls )
 			{
-
-				pAssistMDBOne = pAssistMDBOne2 ;
 				try
 				{
 					OleDbCommand command ;
@@ -315,7 +308,6 @@ namespace MdbConvertAssister
 				oneone = new CSAssistFieldInfoOne() ;
 
 				string fldTypeString;
-				Type gdt = dr.GetFieldType(col) ;
 				fldTypeString = dr.GetFieldType(col).ToString();
 				oneone.m_type = fldTypeString ;
 
@@ -381,15 +373,6 @@ namespace MdbConvertAssister
 				return e.ToString() ;
 			}
 			
-			for( int col = 0 , count = dr.FieldCount ; col < count ; col ++ ) 
-			{
-				
-				Type gdt = dr.GetFieldType(col) ;
-				string fldTypeString ;
-				fldTypeString = dr.GetFieldType(col).ToString();
-				string fldName ;
-				fldName = dr.GetName(col);
-			}
 			while (dr.Read()) 
 			{
 				string oneone ;
@@ -955,16 +938,13 @@ namespace MdbConvertAssister
 						{
 							string err_105_kirin="";
 
-							int one_record_imtem_count2 = pAssistMDBAlls.Count;
-							for (int onex2 = 0; onex2 < one_record_imtem_count2; onex2 ++)
+							for (int onex2 = 0; onex2 < one_record_imtem_count; onex2 ++)
 							{
 								_CSDb2FiledAndSendData oneone;
 								oneone = pAssistMDBAlls[onex2];
 								if ( oneone.m_FldName == "地番" )
 								{
-									CSAssistOneLineWrite pAssistMDBOne2 ;
-									pAssistMDBOne2 = pAllRecords[onex] ;
-									err_105_kirin = pAssistMDBOne2.m_datas[onex2].ToString() ;
+									err_105_kirin = pAllRecords[onex].m_datas[onex2].ToString() ;
 									break;
 								}
 							}
@@ -984,7 +964,6 @@ namespace MdbConvertAssister
 			{
 				dbtran.Rollback();
 				err_code = -2 ;
-				err_string = "";
 				err_string = e.ToString()  ;
 			}
 			
@@ -1298,9 +1277,7 @@ namespace MdbConvertAssister
 
 						command2_for_key.Parameters.Clear();
 						{
-							int cond_max;
-							cond_max = pAssistMDBOne.m_datas.Count;
-							for (int onex2 = 0, onex2_max = cond_max; onex2 < onex2_max; onex2++)
+							for (int onex2 = 0, onex2_max = pAssistMDBOne.m_datas.Count; onex2 < onex2_max; onex2++)
 							{
 								command.Parameters.Add(new OleDbParameter(ADODBType_buff[onex2], pAssistMDBOne.m_datas[onex2]));
 							}
@@ -1343,16 +1320,13 @@ namespace MdbConvertAssister
 								{
 									string err_105_kirin="";
 
-									int one_record_imtem_count2 = pAssistMDBAlls.Count;
-									for (int onex2 = 0; onex2 < one_record_imtem_count2; onex2 ++)
+									for (int onex2 = 0; onex2 < one_record_imtem_count; onex2 ++)
 									{
 										_CSDb2FiledAndSendData oneone;
 										oneone = pAssistMDBAlls[onex2];
 										if ( oneone.m_FldName == "地番" )
 										{
-											CSAssistOneLineWrite pAssistMDBOne2 ;
-											pAssistMDBOne2 = pAllRecords[onex] ;
-											err_105_kirin = pAssistMDBOne2.m_datas[onex2].ToString() ;
+											err_105_kirin = pAllRecords[onex].m_datas[onex2].ToString() ;
 											break;
 										}
 									}
