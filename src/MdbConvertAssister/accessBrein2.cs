@@ -226,11 +226,11 @@ namespace MdbConvertAssister
 
 						for (int field_index = 0; field_index < str_count; field_index ++)
 						{
-							string uwa1;
-							string wakus;
-							uwa1 = (string)m_MdbFieldHeadders[field_index];
-							wakus = (string)(pAssistMDBOne.m_OneRecordDatas[field_index]);			
-							command.Parameters.Add( new OleDbParameter( uwa1 , wakus ) ) ;
+							string field_name;
+							string field_value;
+							field_name = (string)m_MdbFieldHeadders[field_index];
+							field_value = (string)(pAssistMDBOne.m_OneRecordDatas[field_index]);			
+							command.Parameters.Add( new OleDbParameter( field_name , field_value ) ) ;
 						}
 						command.ExecuteNonQuery();
 					}
@@ -430,15 +430,15 @@ namespace MdbConvertAssister
 						int str_count = pAssistMDBOne.m_datas.Count ;
 						string com_init = "" ;
 						string com_init2 = "";
-						for (int err_level = 0; err_level < str_count; err_level ++)
+						for (int field_index = 0; field_index < str_count; field_index ++)
 						{
-							if( err_level != 0 )
+							if( field_index != 0 )
 							{
 								com_init += "," ;
 								com_init2 += "," ;
 							}
 							CSAssistOneLineWriteOfField oneone;
-							oneone = (CSAssistOneLineWriteOfField)(pAssistMDBOne.m_datas[err_level]) ;
+							oneone = (CSAssistOneLineWriteOfField)(pAssistMDBOne.m_datas[field_index]) ;
 							string buff = oneone.m_Head ;
 							com_init += buff;
 							com_init2 += "?";
@@ -451,25 +451,25 @@ namespace MdbConvertAssister
 						sql_comand += ")";
 						command = new OleDbCommand(sql_comand ,con );
 
-						for (int err_level = 0; err_level < str_count; err_level ++)
+						for (int field_index = 0; field_index < str_count; field_index ++)
 						{
 							CSAssistOneLineWriteOfField oneone;
-							oneone = (CSAssistOneLineWriteOfField)(pAssistMDBOne.m_datas[err_level]) ;
+							oneone = (CSAssistOneLineWriteOfField)(pAssistMDBOne.m_datas[field_index]) ;
 
-							string uwa1 = oneone.m_Head ;
+							string field_name = oneone.m_Head ;
 							string type = oneone.m_DB_Fieldtype.ToLower() ;
 
 							if( type.CompareTo("integer") == 0 )
 							{
-								command.Parameters.Add( new OleDbParameter( uwa1 , oneone.m_ValueOfInt32 ) ) ;
+								command.Parameters.Add( new OleDbParameter( field_name , oneone.m_ValueOfInt32 ) ) ;
 							}
 							else if( type.CompareTo("text") == 0 )
 							{
-								command.Parameters.Add( new OleDbParameter( uwa1 , oneone.m_ValueOfString ) ) ;
+								command.Parameters.Add( new OleDbParameter( field_name , oneone.m_ValueOfString ) ) ;
 							}
 							else if( type.CompareTo("double") == 0 )
 							{
-								command.Parameters.Add( new OleDbParameter( uwa1 , oneone.m_ValueOfDouble ) ) ;
+								command.Parameters.Add( new OleDbParameter( field_name , oneone.m_ValueOfDouble ) ) ;
 							}
 							else
 							{
@@ -791,18 +791,18 @@ namespace MdbConvertAssister
 
 					foreach (System.Data.DataRow r in dt.Rows)
 					{
-						System.Text.StringBuilder one_pattern1;
-						one_pattern1 = new System.Text.StringBuilder();
-						DbReceives.Add(one_pattern1);
+						System.Text.StringBuilder one_pattern;
+						one_pattern = new System.Text.StringBuilder();
+						DbReceives.Add(one_pattern);
 						int cols = r.ItemArray.Length;
 
 						for (int read = 0; read < cols; read++)
 						{
 							if (read != 0)
 							{
-								one_pattern1.Append(",");
+								one_pattern.Append(",");
 							}
-							one_pattern1.Append(System.Convert.ToString( r[read]));	
+							one_pattern.Append(System.Convert.ToString( r[read]));	
 						}
 						save_count++;
 					}
@@ -857,20 +857,20 @@ namespace MdbConvertAssister
 			OleDbTransaction dbtran = con.BeginTransaction();
 			int onex ;
 			int record_count ;
-			int one_record_imtem_count ;
+			int one_record_item_count ;
 			
-			one_record_imtem_count = pAssistMDBAlls.Count;
+			one_record_item_count = pAssistMDBAlls.Count;
 			string comand_buff = "";
 			string map_buff = 	"";
 			string[] ADODBType_buff;
-			ADODBType_buff = new string[one_record_imtem_count];
+			ADODBType_buff = new string[one_record_item_count];
 			try
 			{
 
 				OleDbCommand command ;
 				command = null ;
 
-				for (int onex2 = 0; onex2 < one_record_imtem_count; onex2 ++)
+				for (int onex2 = 0; onex2 < one_record_item_count; onex2 ++)
 				{
 					if( onex2 != 0 )
 					{
@@ -879,8 +879,8 @@ namespace MdbConvertAssister
 					}
 					_CSDb2FiledAndSendData oneone;
 					oneone = pAssistMDBAlls[onex2] ;
-					string uwa1 = oneone.m_FldName ;
-					comand_buff += uwa1;
+					string field_name = oneone.m_FldName ;
+					comand_buff += field_name;
 					map_buff += "?";
 					
 					if( oneone.m_DB_Fieldtype == _CSDb2FiledAndSendData.DB2_TYPE_TEXT )
@@ -936,21 +936,21 @@ namespace MdbConvertAssister
 						e2.ToString();
 						
 						{
-							string err_105_kirin="";
+							string err_key="";
 
-							for (int onex2 = 0; onex2 < one_record_imtem_count; onex2 ++)
+							for (int onex2 = 0; onex2 < one_record_item_count; onex2 ++)
 							{
 								_CSDb2FiledAndSendData oneone;
 								oneone = pAssistMDBAlls[onex2];
 								if ( oneone.m_FldName == "地番" )
 								{
-									err_105_kirin = pAllRecords[onex].m_datas[onex2].ToString() ;
+									err_key = pAllRecords[onex].m_datas[onex2].ToString() ;
 									break;
 								}
 							}
-							string key_105;
-							key_105 = err_105_kirin + "\r\n" ;
-							err_string += key_105;
+							string err_key_line;
+							err_key_line = err_key + "\r\n" ;
+							err_string += err_key_line;
 						}
 
 						err_code = -5 ;
@@ -1011,7 +1011,7 @@ namespace MdbConvertAssister
 
 			OleDbTransaction dbtran = con.BeginTransaction();
 			int record_count;
-			int one_record_imtem_count;
+			int one_record_item_count;
 
 			bool bBetween = false;
 			AssAccDriveCS.ProgressForm progress = null;
@@ -1115,16 +1115,16 @@ namespace MdbConvertAssister
 
 				#region テーブル解析
 
-				one_record_imtem_count = pAssistMDBAlls.Count;
+				one_record_item_count = pAssistMDBAlls.Count;
 				string[] ADODBType_buff;
-				ADODBType_buff = new string[one_record_imtem_count];
+				ADODBType_buff = new string[one_record_item_count];
 				bBetween = false;
 				//update 文のワン・コマンド作り上げ
 				string command_head;
 				command_head = "UPDATE ";
 				command_head += m_TableName;
 				command_head += " SET ";
-				for (int cond_index = 0 ; cond_index < one_record_imtem_count; cond_index++ )
+				for (int cond_index = 0 ; cond_index < one_record_item_count; cond_index++ )
 				{
 					_CSDb2FiledAndSendData cond_one;
 					cond_one = pAssistMDBAlls[cond_index];
@@ -1318,21 +1318,21 @@ namespace MdbConvertAssister
 								e2.ToString();
 
 								{
-									string err_105_kirin="";
+									string err_key="";
 
-									for (int onex2 = 0; onex2 < one_record_imtem_count; onex2 ++)
+									for (int onex2 = 0; onex2 < one_record_item_count; onex2 ++)
 									{
 										_CSDb2FiledAndSendData oneone;
 										oneone = pAssistMDBAlls[onex2];
 										if ( oneone.m_FldName == "地番" )
 										{
-											err_105_kirin = pAllRecords[onex].m_datas[onex2].ToString() ;
+											err_key = pAllRecords[onex].m_datas[onex2].ToString() ;
 											break;
 										}
 									}
-									string key_105;
-									key_105 = err_105_kirin + "\r\n" ;
-									err_string += key_105;
+									string err_key_line;
+									err_key_line = err_key + "\r\n" ;
+									err_string += err_key_line;
 								}
 
 								err_code = -5 ;
@@ -1455,66 +1455,66 @@ namespace MdbConvertAssister
 				sql_comand = "DELETE FROM ";
 				sql_comand = sql_comand + m_TableName + " ";
 				{
-					CSAstDataKeyIO paKeyIO2;
-					paKeyIO2 = paKeyIO[0];
+					CSAstDataKeyIO paKeyIO_first;
+					paKeyIO_first = paKeyIO[0];
 
-					string count_string;
-					count_string =   " WHERE ";
-					string count_buff;
-					count_buff = "";
-					if (paKeyIO2.m_bKey[AST_EXT_RINHAN] == true)
+					string where_string;
+					where_string =   " WHERE ";
+					string where_buff;
+					where_buff = "";
+					if (paKeyIO_first.m_bKey[AST_EXT_RINHAN] == true)
 					{
-						count_buff = "(StrComp(林班, ?, 0) = 0)";
+						where_buff = "(StrComp(林班, ?, 0) = 0)";
 					}
-					if (paKeyIO2.m_bKey[AST_EXT_SYOUHANGUN] == true)
+					if (paKeyIO_first.m_bKey[AST_EXT_SYOUHANGUN] == true)
 					{
-						if (count_buff.Length != 0)
+						if (where_buff.Length != 0)
 						{
-							count_buff += " AND ";
+							where_buff += " AND ";
 						}
-						count_buff += "(StrComp(小班群, ?, 0) = 0)";
+						where_buff += "(StrComp(小班群, ?, 0) = 0)";
 					}
-					if (paKeyIO2.m_bKey[AST_EXT_SYOUHAN] == true)
+					if (paKeyIO_first.m_bKey[AST_EXT_SYOUHAN] == true)
 					{
-						if (count_buff.Length != 0)
+						if (where_buff.Length != 0)
 						{
-							count_buff += " AND ";
+							where_buff += " AND ";
 						}
-                        count_buff += "(StrComp(小班, ?, 0) = 0)";
+                        where_buff += "(StrComp(小班, ?, 0) = 0)";
 					}
-					if (paKeyIO2.m_bKey[AST_EXT_EDAHAN] == true)
+					if (paKeyIO_first.m_bKey[AST_EXT_EDAHAN] == true)
 					{
-						if (count_buff.Length != 0)
+						if (where_buff.Length != 0)
 						{
-							count_buff += " AND ";
+							where_buff += " AND ";
 						}
-                        count_buff += "(StrComp(枝班, ?, 0) = 0)";
+                        where_buff += "(StrComp(枝班, ?, 0) = 0)";
 					}
-					if (paKeyIO2.m_bKey[AST_EXT_OOAZA] == true)
+					if (paKeyIO_first.m_bKey[AST_EXT_OOAZA] == true)
 					{
-						if (count_buff.Length != 0)
+						if (where_buff.Length != 0)
 						{
-							count_buff += " AND ";
+							where_buff += " AND ";
 						}
-						count_buff += "(StrComp(大字, ?, 0) = 0)";
+						where_buff += "(StrComp(大字, ?, 0) = 0)";
 					}
-					if (paKeyIO2.m_bKey[AST_EXT_AZA] == true)
+					if (paKeyIO_first.m_bKey[AST_EXT_AZA] == true)
 					{
-						if (count_buff.Length != 0)
+						if (where_buff.Length != 0)
 						{
-							count_buff += " AND ";
+							where_buff += " AND ";
 						}
-						count_buff += "(StrComp(字, ?, 0) = 0)";
+						where_buff += "(StrComp(字, ?, 0) = 0)";
 					}
-					if (paKeyIO2.m_bKey[AST_EXT_CHIBAN] == true)
+					if (paKeyIO_first.m_bKey[AST_EXT_CHIBAN] == true)
 					{
-						if (count_buff.Length != 0)
+						if (where_buff.Length != 0)
 						{
-							count_buff += " AND ";
+							where_buff += " AND ";
 						}
-						count_buff += "(StrComp(地番, ?, 0) = 0)";
+						where_buff += "(StrComp(地番, ?, 0) = 0)";
 					}
-					sql_comand += count_string + count_buff;
+					sql_comand += where_string + where_buff;
 
 					//DELETE文 実行
 					OleDbCommand command;
@@ -1532,31 +1532,31 @@ namespace MdbConvertAssister
 							}
 							progress.PerformStep();
 						}
-						if (paKeyIO2.m_bKey[AST_EXT_RINHAN] == true)
+						if (paKeyIO_first.m_bKey[AST_EXT_RINHAN] == true)
 						{
 							command.Parameters.Add(new OleDbParameter("System.String", paKeyIO_one.m_strData[AST_EXT_RINHAN]));						
 						}
-						if (paKeyIO2.m_bKey[AST_EXT_SYOUHANGUN] == true)
+						if (paKeyIO_first.m_bKey[AST_EXT_SYOUHANGUN] == true)
 						{
 							command.Parameters.Add(new OleDbParameter("System.String", paKeyIO_one.m_strData[AST_EXT_SYOUHANGUN]));
 						}
-						if (paKeyIO2.m_bKey[AST_EXT_SYOUHAN] == true)
+						if (paKeyIO_first.m_bKey[AST_EXT_SYOUHAN] == true)
 						{
 							command.Parameters.Add(new OleDbParameter("System.String", paKeyIO_one.m_strData[AST_EXT_SYOUHAN]));						
 						}
-						if (paKeyIO2.m_bKey[AST_EXT_EDAHAN] == true)
+						if (paKeyIO_first.m_bKey[AST_EXT_EDAHAN] == true)
 						{
 							command.Parameters.Add(new OleDbParameter("System.String", paKeyIO_one.m_strData[AST_EXT_EDAHAN]));						
 						}
-						if (paKeyIO2.m_bKey[AST_EXT_OOAZA] == true)
+						if (paKeyIO_first.m_bKey[AST_EXT_OOAZA] == true)
 						{
 							command.Parameters.Add(new OleDbParameter("System.String", paKeyIO_one.m_strData[AST_EXT_OOAZA]));						
 						}
-						if (paKeyIO2.m_bKey[AST_EXT_AZA] == true)
+						if (paKeyIO_first.m_bKey[AST_EXT_AZA] == true)
 						{
 							command.Parameters.Add(new OleDbParameter("System.String", paKeyIO_one.m_strData[AST_EXT_AZA]));						
 						}
-						if (paKeyIO2.m_bKey[AST_EXT_CHIBAN] == true)
+						if (paKeyIO_first.m_bKey[AST_EXT_CHIBAN] == true)
 						{
 							command.Parameters.Add(new OleDbParameter("System.String", paKeyIO_one.m_strData[AST_EXT_CHIBAN]));						
 						}
@@ -1568,62 +1568,62 @@ namespace MdbConvertAssister
 						{
 							e2.ToString();
 							{
-								string err_105_kirin="";
-								if (paKeyIO2.m_bKey[AST_EXT_RINHAN] == true)
+								string err_key="";
+								if (paKeyIO_first.m_bKey[AST_EXT_RINHAN] == true)
 								{
-									err_105_kirin = paKeyIO_one.m_strData[AST_EXT_RINHAN];						
+									err_key = paKeyIO_one.m_strData[AST_EXT_RINHAN];						
 								}
-								if (paKeyIO2.m_bKey[AST_EXT_SYOUHANGUN] == true)
+								if (paKeyIO_first.m_bKey[AST_EXT_SYOUHANGUN] == true)
 								{
-									if ( err_105_kirin.Length != 0 )
+									if ( err_key.Length != 0 )
 									{
-										err_105_kirin += "," ;
+										err_key += "," ;
 									}
-									err_105_kirin += paKeyIO_one.m_strData[AST_EXT_SYOUHANGUN];
+									err_key += paKeyIO_one.m_strData[AST_EXT_SYOUHANGUN];
 								}
-								if (paKeyIO2.m_bKey[AST_EXT_SYOUHAN] == true)
+								if (paKeyIO_first.m_bKey[AST_EXT_SYOUHAN] == true)
 								{
-									if ( err_105_kirin.Length != 0 )
+									if ( err_key.Length != 0 )
 									{
-										err_105_kirin += "," ;
+										err_key += "," ;
 									}
-									err_105_kirin += paKeyIO_one.m_strData[AST_EXT_SYOUHAN];						
+									err_key += paKeyIO_one.m_strData[AST_EXT_SYOUHAN];						
 								}
-								if (paKeyIO2.m_bKey[AST_EXT_EDAHAN] == true)
+								if (paKeyIO_first.m_bKey[AST_EXT_EDAHAN] == true)
 								{
-									if ( err_105_kirin.Length != 0 )
+									if ( err_key.Length != 0 )
 									{
-										err_105_kirin += "," ;
+										err_key += "," ;
 									}
-									err_105_kirin += paKeyIO_one.m_strData[AST_EXT_EDAHAN];						
+									err_key += paKeyIO_one.m_strData[AST_EXT_EDAHAN];						
 								}
-								if (paKeyIO2.m_bKey[AST_EXT_OOAZA] == true )
+								if (paKeyIO_first.m_bKey[AST_EXT_OOAZA] == true )
 								{
-									if ( err_105_kirin.Length != 0 )
+									if ( err_key.Length != 0 )
 									{
-										err_105_kirin += "," ;
+										err_key += "," ;
 									}
-									err_105_kirin += paKeyIO_one.m_strData[AST_EXT_OOAZA];						
+									err_key += paKeyIO_one.m_strData[AST_EXT_OOAZA];						
 								}
-								if (paKeyIO2.m_bKey[AST_EXT_AZA] == true)
+								if (paKeyIO_first.m_bKey[AST_EXT_AZA] == true)
 								{
-									if ( err_105_kirin.Length != 0 )
+									if ( err_key.Length != 0 )
 									{
-										err_105_kirin += "," ;
+										err_key += "," ;
 									}
-									err_105_kirin += paKeyIO_one.m_strData[AST_EXT_AZA];						
+									err_key += paKeyIO_one.m_strData[AST_EXT_AZA];						
 								}
-								if (paKeyIO2.m_bKey[AST_EXT_CHIBAN] == true)
+								if (paKeyIO_first.m_bKey[AST_EXT_CHIBAN] == true)
 								{
-									if ( err_105_kirin.Length != 0 )
+									if ( err_key.Length != 0 )
 									{
-										err_105_kirin += "," ;
+										err_key += "," ;
 									}
-									err_105_kirin += paKeyIO_one.m_strData[AST_EXT_CHIBAN];						
+									err_key += paKeyIO_one.m_strData[AST_EXT_CHIBAN];						
 								}
-								string key_105;
-								key_105 = err_105_kirin + "\r\n" ;
-								err_string += key_105;
+								string err_key_line;
+								err_key_line = err_key + "\r\n" ;
+								err_string += err_key_line;
 							}
 							err_code = -5 ;
 						}
@@ -1789,8 +1789,8 @@ namespace MdbConvertAssister
 		//戻り値　成功：1 失敗：0
 		public int CompressOfMDB(string new_mdb_path, string old_mdb_path)
 		{
-			int cxt;
-			cxt = 0;
+			int result;
+			result = 0;
 
 			try
 			{
@@ -1800,13 +1800,13 @@ namespace MdbConvertAssister
 				string now_mdb_con = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + new_mdb_path;
 				jro.CompactDatabase(old_mdb_con, now_mdb_con);
 				Console.WriteLine("Finished Compacting Database");
-				cxt = 1;
+				result = 1;
 			}
 			catch (System.Exception ex)
 			{
 				Console.Write("The following error occurred: " + ex.Message);
 			}
-			return cxt ;
+			return result ;
 		}
 
 
@@ -1814,14 +1814,14 @@ namespace MdbConvertAssister
 		{
 			int match_index;
 			match_index = -1;
-			int idnex;
-			int idnex_max;
-			idnex_max = pAssistMDBAlls.Count;
+			int index;
+			int index_max;
+			index_max = pAssistMDBAlls.Count;
 
-            for (idnex = 0; idnex < idnex_max; idnex++)
+            for (index = 0; index < index_max; index++)
             {
                 _CSDb2FiledAndSendData wAssistMDBOne;
-                wAssistMDBOne = pAssistMDBAlls[idnex];
+                wAssistMDBOne = pAssistMDBAlls[index];
                 if (wAssistMDBOne.m_FldName.CompareTo(strName) == 0)
                 {
                     match_index = wAssistMDBOne.m_FldOutIndex;
