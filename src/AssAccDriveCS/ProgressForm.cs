@@ -142,7 +142,7 @@ namespace AssAccDriveCS
 		/// このフォームを表示するとき、このプログレスダイアログを
 		/// アボートすることができるようにします。
 		/// </summary>
-		public void Show(IWin32Window owner)
+		new public void Show(IWin32Window owner)
 		{
 			// Both Show overloads clear the abort flag, so a dialog that is shown again does not
 			// start out aborted.
