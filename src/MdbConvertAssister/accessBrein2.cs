@@ -931,10 +931,8 @@ namespace MdbConvertAssister
 					{
 						command.ExecuteNonQuery();
 					}
-					catch( Exception e2 )
+					catch( Exception )
 					{
-						e2.ToString();
-						
 						{
 							string err_key="";
 
@@ -1313,10 +1311,8 @@ namespace MdbConvertAssister
 							{
 								command.ExecuteNonQuery();
 							}
-							catch (Exception e2)
+							catch (Exception)
 							{
-								e2.ToString();
-
 								{
 									string err_key="";
 
@@ -1564,9 +1560,8 @@ namespace MdbConvertAssister
 						{
 							command.ExecuteNonQuery();
 						}
-						catch( Exception e2 )
+						catch( Exception )
 						{
-							e2.ToString();
 							{
 								string err_key="";
 								if (paKeyIO_first.m_bKey[AST_EXT_RINHAN] == true)
