@@ -1355,14 +1355,6 @@ namespace MdbConvertAssister
 					{
 						dbtran.Commit();
 					}
-
-					if (bProgress == true)
-					{
-						if (progress.IsShowing == true)
-						{
-							progress.Close();
-						}
-					}
 				}
 				#endregion
 				}
@@ -1371,15 +1363,15 @@ namespace MdbConvertAssister
 					dbtran.Rollback();
 					err_code = -2;
 					err_string = e.ToString();
-					if (progress != null && progress.IsShowing == true)
-					{
-						progress.Close();
-					}
 				}
 
 			}
 			finally
 			{
+				if (progress != null && progress.IsShowing == true)
+				{
+					progress.Close();
+				}
 				System.Windows.Forms.Cursor.Current = bak_old;
 			}
 			con.Close();
